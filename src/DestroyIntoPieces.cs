@@ -27,8 +27,8 @@ public class DestroyIntoPieces : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		// Called every frame, but the first call already fixes removal about one second after the
-		// first frame, hit or not.
-		Destroy(gameObject, 1.0f);
+		// Called every frame, but once hit the first call already fixes removal about one second later.
+		if (isHit)
+			Destroy(gameObject, 1.0f);
 	}
 }

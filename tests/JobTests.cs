@@ -424,7 +424,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_CollisionsScatterDebrisAndTheObjectGoesAfterOneSecond()
+	public void Job14_CollisionsScatterDebrisAndTheObjectGoesOneSecondAfterTheHit()
 	{
 		Load(0);
 		GameObject crate = Level1.Box("Crate", "Untagged", new Vector3(100, 0, 0), new Vector3(2, 2, 2), false);
@@ -434,7 +434,8 @@ public class JobTests
 		piece.transform.parent = pieces.debrisPrefab.transform;
 		piece.transform.position = new Vector3(1, 0, 0);
 		piece.AddComponent<Rigidbody>();
-		Engine.Frame();
+		Frames(1.5f);
+		Assert.True(crate);
 		Level1.Box("Rock", "Untagged", new Vector3(101.5f, 0, 0), new Vector3(2, 2, 2), false);
 		Engine.Frame();
 		GameObject debris = Engine.objects.Single(g => g.name == "Debris(Clone)");
@@ -442,7 +443,7 @@ public class JobTests
 		Assert.True(debris.GetComponentsInChildren<Rigidbody>().Single().velocity.x > 0);
 		Frames(0.9f);
 		Assert.True(crate);
-		Frames(0.1f);
+		Frames(0.2f);
 		Assert.False(crate);
 	}
 
