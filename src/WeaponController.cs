@@ -327,13 +327,13 @@ public class WeaponController : MonoBehaviour
 			if(Physics.Raycast(bulletPos.transform.position,bulletPos.transform.TransformDirection(Vector3.forward),out hit,100))
 			{
 				Debug.DrawLine (bulletPos.transform.position, hit.point, Color.red);
-				ImapactEffects(hit);
+				ImpactEffects(hit);
 				// A tag cleared on the first hit means a later ray skips the same enemy, and
 				// FindGameObjectsWithTag stops counting it. The object itself is destroyed one
 				// second later.
 				if(hit.collider.tag == "Enemy")
 				{
-					// Set on an enemy hit. ImapactEffects then emits no effects until
+					// Set on an enemy hit. ImpactEffects then emits no effects until
 					// FalseCondition resets it after 1 s.
 					shootEnemy = true;
 					// The int overload excludes the upper bound, so this yields 0 or 1 and picks
@@ -387,7 +387,7 @@ public class WeaponController : MonoBehaviour
 	/// Emits the environment impact effects unless an enemy was hit within the last second. Each
 	/// emitter is skipped if it is unassigned.
 	/// </summary>
-	void ImapactEffects(RaycastHit hit)
+	void ImpactEffects(RaycastHit hit)
 	{
 		if(!shootEnemy)
 		{
