@@ -15,7 +15,7 @@ public class DestroyIntoPieces : MonoBehaviour {
 	/// Every collision spawns another debris copy, scattered outward from the first contact point.
 	/// </summary>
 	void OnCollisionEnter(Collision col) {
-		GameObject explosionGO = (GameObject)Instantiate(debrisPrefab, transform.position, transform.rotation) as GameObject;
+		GameObject explosionGO = Instantiate(debrisPrefab, transform.position, transform.rotation) as GameObject;
 	    
 	    Vector3 position = col.contacts[0].point;
 	    Component[] rbs = explosionGO.GetComponentsInChildren<Rigidbody>();

@@ -343,7 +343,7 @@ public class WeaponController : MonoBehaviour
 					// Spawns at most one bulletEffect per second. FalseCondition clears isSpawn.
 					if(!isSpawn)
 					{
-						GameObject go = Instantiate(bulletEffect,hit.point,Quaternion.identity) as GameObject;
+						Instantiate(bulletEffect,hit.point,Quaternion.identity);
 						Invoke("FalseCondition",1);
 						isSpawn = true;
 					}
