@@ -8,10 +8,10 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, each on the example's Level 1 objects loaded under the
-/// build index it needs, then the rules those jobs rest on, grouped by job.
+/// Each test plays the example's Level 1 objects, loaded under the build index it needs, through
+/// one thing the game does and the rules it rests on, related cases together.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	static WeaponController weapons => Level1.weapons;
 	static Transform vehicle => Level1.vehicle.transform;
@@ -67,7 +67,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job1_NothingMovesBeforeTheTapAndAClickStartsPlayWithTheHud()
+	public void NothingMovesBeforeTheTapAndAClickStartsPlayWithTheHud()
 	{
 		Load(2);
 		Frames(0.5f);
@@ -86,7 +86,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job2_VehicleWalksToFirstPointThenDrivesAlongMinusZUntilPathEnd()
+	public void VehicleWalksToFirstPointThenDrivesAlongMinusZUntilPathEnd()
 	{
 		Load(2);
 		Tap();
@@ -103,7 +103,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job3_EnemyWalksToItsSpotThenFiresAtThePlayerEveryOneAndAHalfSeconds()
+	public void EnemyWalksToItsSpotThenFiresAtThePlayerEveryOneAndAHalfSeconds()
 	{
 		Load(2);
 		Tap();
@@ -130,7 +130,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job3_Level1DamageStopsBelowZeroWhileOtherLevelsGoOn()
+	public void Level1DamageStopsBelowZeroWhileOtherLevelsGoOn()
 	{
 		foreach (int level in new[] { 2, 4 })
 		{
@@ -147,7 +147,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job3_StaticEnemyFiresWithoutWalking()
+	public void StaticEnemyFiresWithoutWalking()
 	{
 		Load(2);
 		GameObject enemy = Level1.enemies[0];
@@ -159,7 +159,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job4_TouchingTheFireAreaShootsTheEnemyInSight()
+	public void TouchingTheFireAreaShootsTheEnemyInSight()
 	{
 		Load(2);
 		Tap();
@@ -187,7 +187,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job4_BulletEffectSpawnsAtMostOnceASecond()
+	public void BulletEffectSpawnsAtMostOnceASecond()
 	{
 		Load(2);
 		Tap();
@@ -201,7 +201,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job5_EnemyCarFiresItsLauncherEvery3Point5Seconds()
+	public void EnemyCarFiresItsLauncherEvery3Point5Seconds()
 	{
 		Load(2);
 		GameObject gun = new GameObject("Gun");
@@ -213,7 +213,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job6_ClearingTheEnemiesLetsThePlayerJumpAndClearsTheLevel()
+	public void ClearingTheEnemiesLetsThePlayerJumpAndClearsTheLevel()
 	{
 		PlayerPrefs.SetString("Level1Clear", "");
 		Load(2);
@@ -235,7 +235,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job6_NoJumpWithinFiveSecondsIsGameOver()
+	public void NoJumpWithinFiveSecondsIsGameOver()
 	{
 		Load(2);
 		Tap();
@@ -249,7 +249,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job6_Level3ClearsTwoSecondsAfterItsLastPropIsShotDown()
+	public void Level3ClearsTwoSecondsAfterItsLastPropIsShotDown()
 	{
 		Load(4);
 		GameObject prop = Level1.Box("Tank", "prop", new Vector3(0, 2.5f, -30), new Vector3(4, 4, 4), false);
@@ -269,7 +269,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job7_ReachingTheTerrainEndsTheGameWithRestartAndMenu()
+	public void ReachingTheTerrainEndsTheGameWithRestartAndMenu()
 	{
 		Load(2);
 		Tap();
@@ -291,7 +291,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job7_GameOverAdsShowOncePerScene()
+	public void GameOverAdsShowOncePerScene()
 	{
 		StringWriter log = Log();
 		Load(2);
@@ -302,7 +302,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job8_PauseFreezesTheGameUntilResumeMenuOrRestart()
+	public void PauseFreezesTheGameUntilResumeMenuOrRestart()
 	{
 		StringWriter log = Log();
 		Load(2);
@@ -336,7 +336,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job9_LevelClearMenuLeadsToTheNextLevel()
+	public void LevelClearMenuLeadsToTheNextLevel()
 	{
 		StringWriter log = Log();
 		Load(2);
@@ -351,7 +351,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job9_NoNextLevelButtonFromBuildIndex5()
+	public void NoNextLevelButtonFromBuildIndex5()
 	{
 		Load(5);
 		Tap();
@@ -362,7 +362,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_VolumeFollowsTheSoundSetting()
+	public void VolumeFollowsTheSoundSetting()
 	{
 		Load(2);
 		Tap();
@@ -375,7 +375,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_Level4WeaponChangeSwitchesBetweenWeaponsOneAndFour()
+	public void Level4WeaponChangeSwitchesBetweenWeaponsOneAndFour()
 	{
 		Load(5);
 		GameObject[] guns = Enumerable.Range(0, 5).Select(i => new GameObject("Gun " + i)).ToArray();
@@ -402,7 +402,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_LaunchWeaponKeepsTheIndexAndFiresWhenThereIsALauncher()
+	public void LaunchWeaponKeepsTheIndexAndFiresWhenThereIsALauncher()
 	{
 		Load(2);
 		Engine.Frame();
@@ -415,7 +415,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_NewReleaseOpensTheStorePage()
+	public void NewReleaseOpensTheStorePage()
 	{
 		StringWriter log = Log();
 		Load(2);
@@ -424,7 +424,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_CollisionsScatterDebrisAndTheObjectGoesOneSecondAfterTheHit()
+	public void CollisionsScatterDebrisAndTheObjectGoesOneSecondAfterTheHit()
 	{
 		Load(0);
 		GameObject crate = Level1.Box("Crate", "Untagged", new Vector3(100, 0, 0), new Vector3(2, 2, 2), false);
@@ -448,7 +448,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_ImageEffectsDrawEachFrameThroughTheirMaterials()
+	public void ImageEffectsDrawEachFrameThroughTheirMaterials()
 	{
 		Load(0);
 		Shader shader = new Shader();
